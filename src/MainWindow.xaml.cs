@@ -1,9 +1,5 @@
 using System;
 using System.Windows;
-using System.Windows.Controls;
-using Whisper;
-using Microsoft.Win32;
-using System.Windows.Markup;
 
 namespace WhisperActivate {
    /// <summary>
