@@ -52,8 +52,7 @@ namespace WhisperActivate {
       }
 
       static bool isShiftDown() {
-         var modifiers=Keyboard.Modifiers;
-         return (modifiers&ModifierKeys.Shift)!=0;
+         return (Keyboard.Modifiers&ModifierKeys.Shift)!=0;
       }
 
       public static LicenseDetails[] licenses { get; private set; }
@@ -74,13 +73,11 @@ namespace WhisperActivate {
       public static string detailsText() {
          var builder=new StringBuilder();
          const string sep="\r\n";
-         var l=licenses;
-         var items=l.Length.pluralString("software licence");
-         builder.AppendFormat("Found {0}",items);
+         builder.AppendFormat("Found {0}",licenses.Length.pluralString("software licence"));
 
          var types=EnumDescriptions.dictionary<LicenseType>();
          var locations=EnumDescriptions.dictionary<LicenseLocation>();
-         foreach(var r in l){
+         foreach(var r in licenses){
             builder.Append(sep);
             builder.Append(sep);
             builder.Append("Install location: ");
@@ -106,11 +103,10 @@ namespace WhisperActivate {
                builder.Append(sep);
                builder.Append("Expiration date UTC: ");
                var exp=r.license.expiration.Value;
-               var s1=exp.ToString("yyyy-MM-dd");
-               builder.Append(s1);
+               builder.Append(exp.ToString("yyyy-MM-dd"));
                builder.Append(sep);
                builder.Append("Expiration date and time: ");
-               builder.AppendFormat(exp.ToLocalTime().ToString("s"));
+               builder.Append(exp.ToLocalTime().ToString("s"));
             }
          }
 

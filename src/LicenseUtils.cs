@@ -69,8 +69,7 @@ namespace WhisperActivate {
          var mid=machineIdBytes();
 
          // Format as hex and spaces for human readable string
-         int nSpaces=0;
-         nSpaces=Math.Max(((mid.Length+1)/2-1),0);
+         int nSpaces=Math.Max((mid.Length+1)/2-1,0);
          var builder=new StringBuilder(mid.Length*2+nSpaces);
          for(int i=0;i<mid.Length;i++){
             if(i%2==0 && i!=0)

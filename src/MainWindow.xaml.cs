@@ -11,8 +11,7 @@ namespace WhisperActivate {
 
          if(ElevationUtils.elevated()) {
             // Make it obvious that the main window is running elevated, as this is not common knowledge.
-            string t=Title;
-            Title="Administrator: "+t;
+            Title="Administrator: "+Title;
          }
 
          // The tool needs to continue running after the main window closes.

@@ -23,8 +23,7 @@ namespace WhisperActivate {
       /// Posts to all top-level windows; WindowBase handles the message in the running instance.
       /// </summary>
       public static void postRestoreMessage() {
-         bool fok=PostMessageW(HWND_BROADCAST,WM_RESTORE_WINDOW,IntPtr.Zero,IntPtr.Zero);
-         if(fok)
+         if(PostMessageW(HWND_BROADCAST,WM_RESTORE_WINDOW,IntPtr.Zero,IntPtr.Zero))
             return;
          fail();
       }
