@@ -34,11 +34,11 @@ namespace WhisperActivate {
             return eStartupResult.ValidLicense;
 
          using(var key=Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Valletra Software\Whisper")){
-            int? available=null;
+            int? allowed=null;
             // Holding Shift at startup ignores the stored choice and asks again.
             if(!isShiftDown())
-               available=RegistryExt.getDword(key,"onlineActivationAllowed");
-            if(available==null){
+               allowed=RegistryExt.getDword(key,"onlineActivationAllowed");
+            if(allowed==null){
                if(confirmOnlineActivation(null)){
                   RegistryExt.setDword(key,"onlineActivationAllowed",1);
                   return eStartupResult.AllowOnline;
@@ -47,7 +47,7 @@ namespace WhisperActivate {
                   return eStartupResult.OfflineActivation;
                }
             } else
-               return available.Value!=0 ? eStartupResult.AllowOnline : eStartupResult.OfflineActivation;
+               return allowed.Value!=0 ? eStartupResult.AllowOnline : eStartupResult.OfflineActivation;
          }
       }
 
@@ -63,8 +63,8 @@ namespace WhisperActivate {
       static bool anyValid() {
          if(licenses==null || licenses.Length==0)
             return false;
-         foreach(var l in licenses){
-            if(l.statusCode>=0)
+         foreach(var details in licenses){
+            if(details.statusCode>=0)
                return true;
          }
          return false;
@@ -77,16 +77,16 @@ namespace WhisperActivate {
 
          var types=EnumDescriptions.dictionary<LicenseType>();
          var locations=EnumDescriptions.dictionary<LicenseLocation>();
-         foreach(var r in licenses){
+         foreach(var details in licenses){
             builder.Append(sep);
             builder.Append(sep);
             builder.Append("Install location: ");
-            builder.Append(locations[r.license.location]);
+            builder.Append(locations[details.license.location]);
             builder.Append(sep);
             builder.Append("Type: ");
-            builder.Append(types[r.license.type]);
+            builder.Append(types[details.license.type]);
 
-            if(r.statusCode>=0){
+            if(details.statusCode>=0){
                builder.Append(sep);
                builder.Append("Status: valid licence");
             } else {
@@ -94,15 +94,15 @@ namespace WhisperActivate {
                builder.Append("Status: invalid licence");
                builder.Append(sep);
                builder.Append("More info: ");
-               builder.Append(r.statusText);
+               builder.Append(details.statusText);
             }
 
             // Rental licences show expiry twice: as a UTC date, and as local time in the sortable
             // "s" form.
-            if(r.license.type==LicenseType.Rental){
+            if(details.license.type==LicenseType.Rental){
                builder.Append(sep);
                builder.Append("Expiration date UTC: ");
-               var exp=r.license.expiration.Value;
+               var exp=details.license.expiration.Value;
                builder.Append(exp.ToString("yyyy-MM-dd"));
                builder.Append(sep);
                builder.Append("Expiration date and time: ");

@@ -97,8 +97,8 @@ namespace WhisperActivate {
             // SOFTWARE is opened writable, and the vendor and product keys are created when
             // missing. This is the same path read at startup.
             using(var root=(user ? Registry.CurrentUser : Registry.LocalMachine).OpenSubKey("SOFTWARE",true) ?? throw new ApplicationException())
-            using(var k1=root.CreateSubKey("Valletra Software") ?? throw new ApplicationException())
-               return k1.CreateSubKey("Whisper");
+            using(var vendorKey=root.CreateSubKey("Valletra Software") ?? throw new ApplicationException())
+               return vendorKey.CreateSubKey("Whisper");
          }
       }
    }

@@ -31,13 +31,13 @@ namespace WhisperActivate {
          Window.GetWindow(this).Close();
       }
 
-      void import_Click(object sender,RoutedEventArgs ea) {
-         var windw=Window.GetWindow(this);
+      void import_Click(object sender,RoutedEventArgs e) {
+         var window=Window.GetWindow(this);
          var machine=rbImportMachine.IsChecked==true;
          // The window stays open when the import reports failure.
-         if(!viewModel.import(windw,machine))
+         if(!viewModel.import(window,machine))
             return;
-         windw.Close();
+         window.Close();
       }
 
       void localImport_Checked(object sender,RoutedEventArgs e) {
@@ -46,8 +46,8 @@ namespace WhisperActivate {
             // reverts to the per-user choice.
             ElevationUtils.elevate();
          } catch(Exception ex) {
-            var windw=Window.GetWindow(this);
-            MessageBox.Show(windw,
+            var window=Window.GetWindow(this);
+            MessageBox.Show(window,
                ex.Message,
                "Unable to switch import location",
                MessageBoxButton.OK,
